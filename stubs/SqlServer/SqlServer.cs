@@ -70,16 +70,15 @@ namespace SqlServer
 
         private static void Send(Stream stream, byte[] data)
         {
-            byte packetId = 1;
-            for (int offset = 0; offset < data.Length || offset == 0; packetId++)
+            for (int offset = 0, packetId = 1; ; packetId++)
             {
                 int length = Math.Min(data.Length - offset, 4088);
                 bool last = offset + length == data.Length;
-                stream.Write(new byte[] { 4, (byte)(last ? 1 : 0), (byte)((length + 8) >> 8), (byte)(length + 8), 0, 0, packetId, 0 }, 0, 8);
+                stream.Write(new byte[] { 4, (byte)(last ? 1 : 0), (byte)((length + 8) >> 8), (byte)(length + 8), 0, 0, (byte)packetId, 0 }, 0, 8);
                 stream.Write(data, offset, length);
                 offset += length;
                 if (last)
-                    break;
+                    return;
             }
         }
 
@@ -98,7 +97,7 @@ namespace SqlServer
                     reply.Write(Collation);
                     reply.Write((byte)0);
                     reply.Write((byte)0xAD);
-                    reply.Write((ushort)(10 + 2 * "SqlServer".Length + 1));
+                    reply.Write((ushort)(10 + 2 * "SqlServer".Length));
                     reply.Write(new byte[] { 1, 0x74, 0, 0, 4 });
                     WriteName(reply, "SqlServer");
                     reply.Write(new byte[] { 14, 0, 0, 0 });
@@ -111,13 +110,15 @@ namespace SqlServer
                 case 0x03: // RPC: sp_executesql (statement, declarations, then the parameters)
                     var reader = new BinaryReader(new MemoryStream(message));
                     reader.BaseStream.Position = reader.ReadInt32() + 6;
-                    var values = new List<KeyValuePair<string, object>>();
-                    while (reader.BaseStream.Position < message.Length)
-                        values.Add(ReadParameter(reader));
+                    var statement = (string)ReadParameter(reader).Value;
+                    ReadParameter(reader);
                     var parameters = new Dictionary<string, object>();
-                    foreach (var parameter in values.GetRange(2, values.Count - 2))
+                    while (reader.BaseStream.Position < message.Length)
+                    {
+                        var parameter = ReadParameter(reader);
                         parameters[parameter.Key] = parameter.Value;
-                    Execute((string)values[0].Value, parameters, reply);
+                    }
+                    Execute(statement, parameters, reply);
                     break;
             }
         }

@@ -43,7 +43,6 @@ namespace Infragistics.WebUI.UltraWebGrid
     [Serializable, ParseChildren(true)]
     public class UltraGridBand
     {
-        [PersistenceMode(PersistenceMode.InnerProperty)]
         public List<UltraGridColumn> Columns { get; } = new List<UltraGridColumn>();
     }
 
@@ -67,7 +66,6 @@ namespace Infragistics.WebUI.UltraWebGrid
         public UltraWebGrid() { Rows = new RowsCollection { Grid = this }; }
 
         public UltraGridLayout DisplayLayout { get; private set; } = new UltraGridLayout();
-        [PersistenceMode(PersistenceMode.InnerProperty)]
         public List<UltraGridBand> Bands { get { return DisplayLayout.Bands; } }
         public RowsCollection Rows { get; private set; }
         public object DataSource { get; set; }
