@@ -128,9 +128,14 @@ namespace TestUltraWebGridDropDowns.DAL
         {
             using (var connection = new SqlConnection(ConString))
             {
-                // Reading these rows goes through the same reader mapping, which looks up the
-                // columns Customer, WorkType and SubWorkType.
-                var cmd = new SqlCommand("SELECT * FROM WorkInProgress WHERE CustomerId=@CustomerId", connection) { CommandType = CommandType.Text };
+                // The same joins as GetAllWorkInProgress give the columns Customer, WorkType and
+                // SubWorkType that the reader mapping looks up.
+                var cmd = new SqlCommand("SELECT WorkInProgress.Id,Customers.Name AS Customer,WorkTypes.Work_Description AS"
+                                         + " WorkType,WorkSubTypes.SubWork_Name AS SubWorkType FROM WorkInProgress INNER"
+                                         + " JOIN Customers ON WorkInProgress.CustomerId=Customers.Id INNER JOIN WorkTypes"
+                                         +" ON WorkInProgress.WorkTypeId=WorkTypes.Work_Id INNER JOIN WorkSubtypes ON"
+                                         +" WorkInProgress.SubWorkTypeId=WorkSubtypes.SubWorkType_Id"
+                                         + " WHERE WorkInProgress.CustomerId=@CustomerId", connection) { CommandType = CommandType.Text };
                 cmd.Parameters.AddWithValue("@CustomerId", customerId);
                 connection.Open();
                 var reader = cmd.ExecuteReader(CommandBehavior.CloseConnection);
@@ -142,9 +147,14 @@ namespace TestUltraWebGridDropDowns.DAL
         {
             using (var connection = new SqlConnection(ConString))
             {
-                // The returned row is mapped by the same reader method, which expects the aliased
-                // column names Customer, WorkType and SubWorkType.
-                var cmd = new SqlCommand("SELECT * FROM WorkInProgress WHERE Id=@Id", connection) { CommandType = CommandType.Text };
+                // The same joins give the aliased column names Customer, WorkType and SubWorkType
+                // that the reader method expects.
+                var cmd = new SqlCommand("SELECT WorkInProgress.Id,Customers.Name AS Customer,WorkTypes.Work_Description AS"
+                                         + " WorkType,WorkSubTypes.SubWork_Name AS SubWorkType FROM WorkInProgress INNER"
+                                         + " JOIN Customers ON WorkInProgress.CustomerId=Customers.Id INNER JOIN WorkTypes"
+                                         +" ON WorkInProgress.WorkTypeId=WorkTypes.Work_Id INNER JOIN WorkSubtypes ON"
+                                         +" WorkInProgress.SubWorkTypeId=WorkSubtypes.SubWorkType_Id"
+                                         + " WHERE WorkInProgress.Id=@Id", connection) { CommandType = CommandType.Text };
                 cmd.Parameters.AddWithValue("@Id", id);
                 connection.Open();
                 var reader = cmd.ExecuteReader(CommandBehavior.CloseConnection);
