@@ -1,7 +1,7 @@
 // Stand-in for SQL Server, which can't be had here: it speaks as much TDS 7.4 as Mono's SqlClient needs for
 // the calls in src/DAL/DataAccess.cs (PRELOGIN without encryption, LOGIN7, SQL batches and sp_executesql
 // with int parameters) and hands every statement to SQLite, on an in-memory database built at start from
-// a schema file whose batches are split on GO lines.
+// a schema file.
 // Usage: mono SqlServer.exe SCHEMA.sql [PORT]   (PORT defaults to 1433; it listens on 127.0.0.1)
 using System;
 using System.Collections.Generic;
@@ -9,7 +9,6 @@ using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
-using System.Text.RegularExpressions;
 using System.Threading;
 using Mono.Data.Sqlite;
 
@@ -24,9 +23,7 @@ namespace SqlServer
         {
             _database = new SqliteConnection("Data Source=:memory:");
             _database.Open();
-            foreach (var batch in Regex.Split(File.ReadAllText(args[0]), @"^\s*GO\s*$", RegexOptions.Multiline | RegexOptions.IgnoreCase))
-                if (batch.Trim().Length > 0)
-                    new SqliteCommand(batch, _database).ExecuteNonQuery();
+            new SqliteCommand(File.ReadAllText(args[0]), _database).ExecuteNonQuery();
             var listener = new TcpListener(IPAddress.Loopback, args.Length > 1 ? int.Parse(args[1]) : 1433);
             listener.Start();
             Console.WriteLine("SQL Server stand-in listening on " + listener.LocalEndpoint);
