@@ -121,8 +121,7 @@ namespace TestUltraWebGridDropDowns
         {
             // Returns an empty list when the type has no subtypes; one database round trip per
             // call.
-            var subWorkTypes = BLL.WorkSubType.GetWorkSubTypes(workType);
-            return subWorkTypes;
+            return BLL.WorkSubType.GetWorkSubTypes(workType);
         }
 
         /// <summary>
