@@ -5,7 +5,7 @@ using Xunit;
 
 namespace TestUltraWebGridDropDowns.Tests
 {
-    // J5 and J6 through the BLL, against the seeded database that start.sh serves.
+    // The business calls by id and by customer through the BLL, against the seeded database that start.sh serves.
     public class DataTests
     {
         [Fact]

@@ -7,7 +7,7 @@ using Xunit;
 
 namespace TestUltraWebGridDropDowns.Tests
 {
-    // J1 to J4 through Default.aspx as start.sh serves it.
+    // The page, its postbacks and its page method through Default.aspx as start.sh serves it.
     public class PageTests
     {
         private const string Url = "http://127.0.0.1:8080/Default.aspx";
